@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,17 +16,14 @@ public class Rules {
         return output;
     }
 
-    static SoundHandler.Sound[] Sounds(params string[] names) =>
-        names.Select(n => new SoundHandler.Sound { name = n, audio = new AudioClip(n) }).ToArray();
-
     /// <summary>The persistent object of the Menu scene, built by hand; GameHandler loads the save on waking.</summary>
     static GameHandler Handler(string dataPath) {
         Engine.Reset();
         Application.dataPath = dataPath;
         var camera = new GameObject("Main Camera");
         var sound = camera.AddComponent<SoundHandler>();
-        sound.musics = Sounds("Menu", "Level");
-        sound.soundEffects = Sounds("Jump");
+        sound.musics = Scenes.Sounds("Menu", "Level");
+        sound.soundEffects = Scenes.Sounds("Jump");
         camera.AddComponent<LevelLoader>();
         return camera.AddComponent<GameHandler>();
     }
