@@ -32,8 +32,10 @@ public static class Scenes {
     public static string Run(string line) {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
         int frames = 1;
-        if (words.Count > 0 && int.TryParse(words[^1], out frames)) words.RemoveAt(words.Count - 1);
-        else frames = 1;
+        if (words.Count > 0 && int.TryParse(words[^1], out var count)) {
+            frames = count;
+            words.RemoveAt(words.Count - 1);
+        }
         var held = new Dictionary<string, float>();
         foreach (var word in words) {
             if (!keys.TryGetValue(word, out var key)) return "unknown key " + word;

@@ -91,11 +91,12 @@ namespace UnityEngine {
                 }
             }
             var touching = new HashSet<(Collider2D, Collider2D)>();
+            var bodied = colliders.Where(c => c.GetComponent<Rigidbody2D>() is not null).ToHashSet();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++) {
                     Collider2D a = colliders[i], b = colliders[j];
                     var o = a.Overlap(b);
-                    if (o.x < -1e-3f || o.y < -1e-3f || a.GetComponent<Rigidbody2D>() is null && b.GetComponent<Rigidbody2D>() is null) continue;
+                    if (o.x < -1e-3f || o.y < -1e-3f || !bodied.Contains(a) && !bodied.Contains(b)) continue;
                     touching.Add((a, b));
                     if (contacts.Contains((a, b)) || a.destroyed || b.destroyed) continue;
                     Tell(a, b);
