@@ -124,6 +124,9 @@ public class GameHandler : MonoBehaviour {
     }
 
     public void LoadMenu(float wait = 0f) {
+        // A transition already under way keeps its level id; this request is dropped with it.
+        if (levelLoading) return;
+
         levelLoader.levelId = -1;
         StartCoroutine(LoadSceneEnumerator("Menu", wait));
     }

@@ -155,6 +155,10 @@ public class Jobs {
         Assert.Contains("| running |", Run("escape", "", "enter"));
         Assert.Contains("| life 3 | player none |", Run("escape", "", "down", "enter", "3"));
         Assert.Equal("Menu | menu [1] (2) (3) (4) (5) (6)", Run("escape", "", "up", "enter", "3"));
+
+        // Leaving during the wait after an exit is dropped: the next level still loads.
+        Play(1);
+        Assert.StartsWith("Level | level 2 The gap |", Run("right 90", "escape", "", "up", "enter", "130"));
     }
 
     [Fact]
