@@ -210,20 +210,27 @@ public class GameHandler : MonoBehaviour {
     }
 
     /// <summary>
-    /// Writes to a Saves folder under Application.dataPath, creating it if needed.
+    /// Writes to a Saves folder under Application.dataPath, creating it if needed; a failed write is
+    /// printed.
     /// </summary>
     public void SaveData() {
-        if (!Directory.Exists(Application.dataPath + "/Saves")) {
-            Directory.CreateDirectory(Application.dataPath + "/Saves");
+        try {
+            if (!Directory.Exists(Application.dataPath + "/Saves")) {
+                Directory.CreateDirectory(Application.dataPath + "/Saves");
+            }
+
+            Data save = new Data();
+            save.level = levelReached;
+            save.squareShifts = shifts[0];
+            save.rectangleShifts = shifts[1];
+            save.triangleShifts = shifts[2];
+            save.circleShifts = shifts[3];
+
+            File.WriteAllText(Application.dataPath + "/Saves/save.bsv", JsonUtility.ToJson(save));
         }
-
-        Data save = new Data();
-        save.level = levelReached;
-        save.squareShifts = shifts[0];
-        save.rectangleShifts = shifts[1];
-        save.triangleShifts = shifts[2];
-        save.circleShifts = shifts[3];
-
-        File.WriteAllText(Application.dataPath + "/Saves/save.bsv", JsonUtility.ToJson(save));
+        catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
+            // A folder that can't be written loses the progress but not the scene transition.
+            print("Progress could not be saved: " + e.Message);
+        }
     }
 }

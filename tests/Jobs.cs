@@ -57,6 +57,11 @@ public class Jobs {
         Assert.Equal("Menu | menu [1] 2 (3) (4) (5) (6)", Run("enter", ""));
         Assert.Equal("Menu | menu [1] 2 (3) (4) (5) (6)", Run("right", "right"));
         Assert.StartsWith("Level | level 2 The gap |", Run("right", "enter", "3"));
+
+        // A data folder that can't be written loses the save, not the level.
+        var file = Path.GetTempFileName();
+        Scenes.Setup(file);
+        Assert.StartsWith("Level | level 1 First steps |", Run("enter", "", "enter", "3"));
     }
 
     [Fact]
