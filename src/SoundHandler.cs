@@ -76,8 +76,10 @@ public class SoundHandler : MonoBehaviour {
         }
 
         if (audios.Count > 0) {
-            effectSources[curEffectSource].clip = audios[Random.Range(0, audios.Count - 1)];
+            effectSources[curEffectSource].clip = audios[Random.Range(0, audios.Count)];
             effectSources[curEffectSource].Play();
+            // The next effect takes the next source, so it doesn't cut this one off.
+            curEffectSource = (curEffectSource + 1) % effectSources.Length;
         }
         else {
             print("No Sound of name " + effectName + " was found");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -109,15 +110,18 @@ public class Rules {
     }
 
     [Fact]
-    public void SoundHandlerRestartsMusicOnlyOnANewTrack() {
+    public void SoundHandlerRestartsMusicOnlyOnANewTrackAndOverlapsEffects() {
         var output = Capture();
         Handler(TempDir());
         SoundHandler.instance.PlayMusic("Menu");
         SoundHandler.instance.PlayMusic("Level");
         SoundHandler.instance.PlayEffect("Jump");
         SoundHandler.instance.PlayEffect("Bell");
+        SoundHandler.instance.PlayEffect("Jump");
 
-        Assert.Equal(new[] { "Sound: Menu", "Sound: Level", "Sound: Jump", "No Sound of name Bell was found" },
+        Assert.Equal(new[] { "Sound: Menu", "Sound: Level", "Sound: Jump", "No Sound of name Bell was found", "Sound: Jump" },
             output.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+        // The second jump takes the next effect source and leaves the first one playing.
+        Assert.Equal(2, Engine.All<AudioSource>().Count(s => s.clip?.name == "Jump"));
     }
 }
