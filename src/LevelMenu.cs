@@ -38,7 +38,7 @@ public class LevelMenu : MonoBehaviour {
                 // Levels are numbered from 1 in row order, left to right.
                 icon.level = ++ind;
                 obj.GetComponentInChildren<Text>().text = ind + "";
-                obj.GetComponent<Image>().sprite = sprites[Random.Range(0, sprites.Length - 1)];
+                obj.GetComponent<Image>().sprite = sprites[Random.Range(0, sprites.Length)];
             }
         }
 
