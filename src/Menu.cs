@@ -90,7 +90,7 @@ public class Menu : MonoBehaviour {
     /// The new menu is placed under the same parent and position as this one.
     /// </summary>
     public void Open(Menu menu) {
-        Menu next = (Menu) Instantiate(menu, transform.position, Quaternion.identity);
+        Menu next = Instantiate(menu, transform.position, Quaternion.identity);
         next.transform.SetParent(transform.parent);
         next.transform.localScale = Vector3.one;
 

@@ -68,7 +68,7 @@ public class ShapeShift : MonoBehaviour {
     GameObject ShapeShiftTo(GameObject shape) {
         // The old shape is reported as dead before the replacement is spawned.
         FindObjectOfType<Spawner>().PlayerDied();
-        var obj = (GameObject) Instantiate(shape, transform.position, Quaternion.identity);
+        var obj = Instantiate(shape, transform.position, Quaternion.identity);
 
         obj.GetComponent<SpriteRenderer>().color = gameObject.GetComponent<SpriteRenderer>().color;
 

@@ -44,7 +44,7 @@ public class Spawner : MonoBehaviour
     Color RandomColor()
     {
         // Each channel loses at most 0.3, so colours stay in 0.7 to 1.
-        Vector3 randomVec = (0.3f) * Random.onUnitSphere;
+        Vector3 randomVec = 0.3f * Random.onUnitSphere;
         return new Color(1 - Mathf.Abs(randomVec.x), 1 - Mathf.Abs(randomVec.y), 1 - Mathf.Abs(randomVec.z));
     }
 
