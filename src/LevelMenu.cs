@@ -25,7 +25,7 @@ public class LevelMenu : MonoBehaviour {
 
                 // Cells are 72 units apart and centered on the parent.
                 obj.transform.localPosition = new Vector3((i - width / 2f + 0.5f) * 72, (height / 2f - j - 1) * 72, 0);
-                obj.transform.localScale = new Vector3(1, 1, 1);
+                obj.transform.localScale = Vector3.one;
 
 
                 if (ind < GameHandler.instance.levelReached) {
