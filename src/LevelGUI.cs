@@ -64,8 +64,8 @@ public class LevelGUI : MonoBehaviour {
         return FindObjectOfType<LevelGUI>();
     }
 
-    public void setLife(int _i) {
-        life.text = _i + "";
+    public void setLife(int _life) {
+        life.text = _life + "";
     }
 
     public void setText(string _text) {
